@@ -666,10 +666,10 @@ public class GameDataController : MonoBehaviour
     private void SaveCarsFromPath()
     {
         Object[] cars = Resources.LoadAll(carResourcePath + carPrefabFolder);
-        Car[] carStruct = new Car[cars.Length];
+        GameSerialization.Car[] carStruct = new GameSerialization.Car[cars.Length];
         for (int i = 0; i < carStruct.Length; i++)
         {
-            carStruct[i] = new Car();
+            carStruct[i] = new GameSerialization.Car();
             carStruct[i].carName = cars[i].name;
         }
         gameData.cars = carStruct;

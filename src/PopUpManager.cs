@@ -3,19 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-#region Enum PopUps
-/// <summary>
-/// Pop ups
-/// </summary>
-public enum PopUp
-{
-    BuyTracks,
-    Rate,
-    Prompt,
-    WatchedAd,
-    Enjoy
-}
-#endregion
 
 /// <summary>
 /// Manages easy access and activation of popups within the game

@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.WheelFrictionCurve (Unity's physics module): a wheel's tyre friction settings.
+namespace UnityEngine
+{
+    public struct WheelFrictionCurve
+    {
+        public float extremumSlip { get; set; }
+        public float extremumValue { get; set; }
+        public float asymptoteSlip { get; set; }
+        public float asymptoteValue { get; set; }
+        public float stiffness { get; set; }
+    }
+}
