@@ -103,6 +103,8 @@ namespace OnePF
 
         /// <summary>Test hook: marks a product (its SKU or store SKU) as owned by the player.</summary>
         public static void TestMarkOwned(string sku) { owned.Add(AppSku(sku)); }
+        /// <summary>Test hook: forgets what TestMarkOwned marked.</summary>
+        public static void TestClearOwned() { owned.Clear(); }
 
         private static string AppSku(string sku)
         {

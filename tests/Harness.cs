@@ -20,6 +20,11 @@ static class Host
         Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", folder);
         EngineHost.Reset();
         EngineHost.Online = false;
+        // The stand-ins' own memory lasts the whole process: a new install starts without it.
+        OnePF.OpenIAB.TestClearOwned();
+        GooglePlayGames.PlayGamesPlatform.Instance.Scores.Clear();
+        GooglePlayGames.PlayGamesPlatform.Instance.UnlockedAchievements.Clear();
+        AndroidJavaObject.Calls.Clear();
         Program.Start();
         return folder;
     }
