@@ -24,7 +24,7 @@ static class RaceScene
         roots.Add(Box("Infield", "Wall", new Vector3(0f, 1.5f, 0f), new Vector3(50f, 3f, 50f)));
 
         GameObject timeScale = Ui.Root("TimeScaleController");
-        timeScale.AddComponent<TimeScaleController>();
+        TimeScaleController timeScaleController = timeScale.AddComponent<TimeScaleController>();
         roots.Add(timeScale);
 
         Material signMat = Ui.Material("SignMat");
@@ -43,6 +43,8 @@ static class RaceScene
         start.duration = 3;
         PlayableDirector playing = Ui.Node("PlayingTimeline", rig.transform).AddComponent<PlayableDirector>();
         playing.playOnAwake = false;
+        // CarCamera scrubs this one with the car's speed.
+        playing.timeUpdateMode = DirectorUpdateMode.Manual;
         playing.duration = 2;
         GameObject container = Ui.Node("VirtualCameraContainer", rig.transform);
         CinemachineVirtualCamera vcam = Ui.Node("CM vcam", container.transform).AddComponent<CinemachineVirtualCamera>();
@@ -52,7 +54,7 @@ static class RaceScene
         Ui.Set(carCamera, "VirtualCameraContainer", container);
         roots.Add(rig);
 
-        GameObject canvas = RaceCanvas(carCamera);
+        GameObject canvas = RaceCanvas(carCamera, timeScaleController);
 
         GameObject manager = Ui.Root("TrackProgressManager");
         TrackProgressManager progress = manager.AddComponent<TrackProgressManager>();
@@ -90,7 +92,7 @@ static class RaceScene
     }
 
     // HUD (time, start and finish texts, pause button), touch zones, tutorials and the pause menu.
-    static GameObject RaceCanvas(CarCamera carCamera)
+    static GameObject RaceCanvas(CarCamera carCamera, TimeScaleController timeScale)
     {
         GameObject canvas = Ui.Root("RaceCanvas");
         canvas.AddComponent<Canvas>();
@@ -122,7 +124,10 @@ static class RaceScene
         Ui.Set(ui, "leftZone", left);
         Ui.Set(ui, "rightZone", right);
         Ui.Set(ui, "steerTutorial", Tutorial(canvas, ui, "SteerTutorial", "TOUCH LEFT OR RIGHT TO STEER"));
-        Ui.Set(ui, "reverseTutorial", Tutorial(canvas, ui, "ReverseTutorial", "HOLD BOTH SIDES TO REVERSE"));
+        GameObject reverse = Tutorial(canvas, ui, "ReverseTutorial", "HOLD BOTH SIDES TO REVERSE");
+        // The crash hint slowed time and nothing in the game speeds it up again: its tap does.
+        reverse.GetComponent<Button>().onClick.AddListener(() => timeScale.BeginSpeedUpSeconds(1f));
+        Ui.Set(ui, "reverseTutorial", reverse);
         Ui.Set(ui, "pMenu", pause);
         return canvas;
     }
@@ -134,7 +139,8 @@ static class RaceScene
         return zone;
     }
 
-    // A hint over the screen; touching it hides it and gives the touch zones back.
+    // A hint over the screen; touching it hides it and gives the touch zones back. (The steer hint
+    // leaves time to the game: steering speeds it up.)
     static GameObject Tutorial(GameObject canvas, UIManager ui, string name, string hint)
     {
         Button button = Ui.Button(canvas.transform, name, null, null, false);

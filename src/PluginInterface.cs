@@ -678,7 +678,7 @@ public class PluginInterface
 			return true;
 		}
 
-		public new bool SignIn () {
+		public override bool SignIn () {
 			return SignIn(true);
 		}
 

@@ -1,6 +1,7 @@
 // Stand-in for the Google Mobile Ads (AdMob) plug-in, GoogleMobileAds.Api. Ads load at once while
 // EngineHost.Online; offline a load fails with "No internet" a second later (unscaled), as a network
-// error would. A shown interstitial prints one line, opens, and closes at the end of the frame.
+// error would. A shown interstitial prints one line, opens, and closes after the player has looked
+// at it for three seconds (unscaled).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -147,7 +148,7 @@ namespace GoogleMobileAds.Api
             loaded = false;
             Console.Out.WriteLine("[GoogleMobileAds] interstitial shown: " + adUnitId);
             Opening();
-            DeferredCalls.Add(Closed, 0f);
+            DeferredCalls.Add(Closed, 3f);
         }
     }
 }

@@ -25,6 +25,10 @@ static class Host
         GooglePlayGames.PlayGamesPlatform.Instance.Scores.Clear();
         GooglePlayGames.PlayGamesPlatform.Instance.UnlockedAchievements.Clear();
         AndroidJavaObject.Calls.Clear();
+        foreach (string control in new[] { "Cancel", "LeftBrake", "RightBrake" })
+            ControlFreak2.CF2Input.SetButton(control, false);
+        ControlFreak2.CF2Input.SetAxis("Horizontal", 0f);
+        ControlFreak2.CF2Input.SetAxis("Vertical", 0f);
         Program.Start();
         return folder;
     }

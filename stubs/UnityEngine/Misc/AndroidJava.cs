@@ -1,5 +1,5 @@
 // Stand-in for the Unity Android Java bridge (AndroidJavaObject, AndroidJavaClass) to the device's
-// Java plug-ins. Each call is printed to stdout as "[AndroidJava] ..." and kept in Calls; values
+// Java plug-ins. Each call is printed to stderr as "[AndroidJava] ..." and kept in Calls; values
 // come back empty, objects as new stand-ins.
 using System;
 using System.Collections.Generic;

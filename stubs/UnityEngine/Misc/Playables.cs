@@ -3,9 +3,13 @@ namespace UnityEngine.Playables
 {
     public enum PlayState { Paused, Playing }
 
+    public enum DirectorUpdateMode { DSPClock, GameTime, UnscaledGameTime, Manual }
+
     public class PlayableDirector : Behaviour
     {
         public bool playOnAwake = true;
+        /// <summary>Manual: only a script moves the clock (setting time).</summary>
+        public DirectorUpdateMode timeUpdateMode = DirectorUpdateMode.GameTime;
 
         /// <summary>Length of the timeline in seconds; set by the host.</summary>
         public double duration { get; set; }
@@ -27,8 +31,8 @@ namespace UnityEngine.Playables
         /// <summary>Scaled time advances the clock; it holds at duration and keeps Playing.</summary>
         private void Update()
         {
-            if (state == PlayState.Playing)
-                time = System.Math.Min(time + Time.deltaTime, duration);
+            if (state == PlayState.Playing && timeUpdateMode != DirectorUpdateMode.Manual)
+                time = System.Math.Min(time + (timeUpdateMode == DirectorUpdateMode.GameTime ? Time.deltaTime : Time.unscaledDeltaTime), duration);
         }
 
         public void Play() { state = PlayState.Playing; }
