@@ -5,8 +5,7 @@ using Newtonsoft.Json.Bson;
 using UnityEngine;
 
 /// <summary>
-/// Writes and reads objects as binary files (BSON). The file is written beside its final name and
-/// moved over it, so an interrupted save leaves the last good file.
+/// Writes and reads objects as binary files (BSON).
 /// </summary>
 public static class BinarySerializeSave
 {
@@ -20,19 +19,11 @@ public static class BinarySerializeSave
 
     public static void Save<T>(T data, string path)
     {
-        string directory = Path.GetDirectoryName(path);
-        if (!string.IsNullOrEmpty(directory))
-        {
-            Directory.CreateDirectory(directory);
-        }
-
-        string tempPath = path + ".tmp";
-        using (FileStream stream = new FileStream(tempPath, FileMode.Create, FileAccess.Write))
+        using (FileStream stream = new FileStream(path, FileMode.Create, FileAccess.Write))
         using (BsonDataWriter writer = new BsonDataWriter(stream))
         {
             CreateSerializer().Serialize(writer, data);
         }
-        File.Move(tempPath, path, true);
     }
 
     /// <summary>

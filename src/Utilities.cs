@@ -13,24 +13,13 @@ public static class Utilities
     /// </summary>
     public static List<T> AddLists<T>(List<T> a, List<T> b)
     {
-        List<T> result = new List<T>();
-        if (a != null)
-        {
-            result.AddRange(a);
-        }
-        if (b != null)
-        {
-            result.AddRange(b);
-        }
+        List<T> result = new List<T>(a);
+        result.AddRange(b);
         return result;
     }
 
     public static T[] ListToArr<T>(List<T> list)
     {
-        if (list == null)
-        {
-            return new T[0];
-        }
         return list.ToArray();
     }
 
@@ -39,13 +28,9 @@ public static class Utilities
     /// </summary>
     public static T[] AddToArray<T>(T[] arr, T item)
     {
-        int length = arr == null ? 0 : arr.Length;
-        T[] result = new T[length + 1];
-        for (int i = 0; i < length; i++)
-        {
-            result[i] = arr[i];
-        }
-        result[length] = item;
+        T[] result = new T[arr.Length + 1];
+        arr.CopyTo(result, 0);
+        result[arr.Length] = item;
         return result;
     }
 
@@ -87,7 +72,7 @@ public static class Utilities
     /// </summary>
     public static void SendEmail(string toEmail, string subject, string body)
     {
-        string url = "mailto:" + toEmail + "?subject=" + Uri.EscapeDataString(subject ?? string.Empty) + "&body=" + Uri.EscapeDataString(body ?? string.Empty);
+        string url = "mailto:" + toEmail + "?subject=" + Uri.EscapeDataString(subject) + "&body=" + Uri.EscapeDataString(body);
         Application.OpenURL(url);
     }
 }
