@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.WWW. The load runs on a background task, so isDone turns true in a later
-// frame. No request leaves this machine: file:// is read directly; an http(s) address is mapped by
+// Stand-in for UnityEngine.WWW. Files and mapped folders are read at once, a loopback server is asked
+// on a background task; either way isDone turns true in a later frame, never the one that asked. No request leaves this machine: file:// is read directly; an http(s) address is mapped by
 // WWW.Map (or env GAME_WWW_MAP) to a folder (<folder>/<host>/<path>) or to a loopback server
 // (<base>/<host>/<path>?<query>); loopback addresses are fetched as they are. Without a mapping, or
 // while EngineHost.Online is false, the request ends with an error.
@@ -29,6 +29,7 @@ namespace UnityEngine
 
         private readonly CancellationTokenSource cancel = new CancellationTokenSource();
         private volatile bool done;
+        private readonly int startFrame = Engine.frameCount;
         private string loadError;
         private byte[] data = new byte[0];
 
@@ -37,14 +38,14 @@ namespace UnityEngine
             this.url = url;
             bool online = EngineHost.Online;
             string map = Map ?? Environment.GetEnvironmentVariable("GAME_WWW_MAP");
-            Task.Run(() => Load(online, map));
+            Task load = Load(online, map);
         }
 
         public string url { get; private set; }
-        public bool isDone { get { return done; } }
-        public override bool keepWaiting { get { return !done; } }
-        public string error { get { return done ? loadError : null; } }
-        public byte[] bytes { get { return done ? data : new byte[0]; } }
+        public bool isDone { get { return done && Engine.frameCount > startFrame; } }
+        public override bool keepWaiting { get { return !isDone; } }
+        public string error { get { return isDone ? loadError : null; } }
+        public byte[] bytes { get { return isDone ? data : new byte[0]; } }
         public string text { get { return Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'); } }
 
         public void LoadImageIntoTexture(Texture2D texture) { ImageConversion.LoadImage(texture, bytes); }
