@@ -88,14 +88,11 @@ public class AdsTests : IDisposable
         Assert.True(GameDataController.Instance.IsHouseInterstitialActive);
     }
 
-    // Downloads run on a thread: frames go on, with real pauses.
+    // Frames go on until the downloads are done.
     static void Until(Func<bool> done)
     {
         for (int i = 0; i < 300 && !done(); i++)
-        {
-            System.Threading.Thread.Sleep(10);
             Host.Type("wait 0.1");
-        }
     }
 
     [Fact]
