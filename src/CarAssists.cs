@@ -127,7 +127,7 @@ public class CarAssists : MonoBehaviour
             bool bRightGround = axleInfo.rightWheel.GetGroundHit(out hit);
 
             if (bLeftGround == bRightGround)
-                return;
+                continue;
 
             if (bLeftGround)
             {

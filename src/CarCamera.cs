@@ -95,9 +95,9 @@ public class CarCamera : MonoBehaviour
         var forwardSpeed = car.transform.InverseTransformVector(carRB.velocity).z;
 
         float maxDirTime = 3;
-        // With a fixedDeltaTime of 0.02 this is about 0.0067 seconds of timeline per call, so a
-        // full sweep takes 3 s times the duration.
-        float timeChange = Time.fixedDeltaTime / maxDirTime;
+        // This runs once a frame, so the step follows the frame time: a full sweep takes 3 s times
+        // the duration at any frame rate.
+        float timeChange = Time.deltaTime / maxDirTime;
 
         if (playingDirector.state == PlayState.Playing)
         {

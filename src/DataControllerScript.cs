@@ -699,6 +699,9 @@ public class GameDataController : MonoBehaviour
         PlayerPrefs.DeleteAll();
         PlayerPrefs.SetInt("firstLaunch", 1);
         saveData = new SaveData();
+        // The tracks table is rebuilt so the new save gets its track times seeded.
+        tracks.Clear();
+        LoadTrackTimes();
         save.lastCarID = game.cars[FindFreeCar()].carName;
         // This is built the same way as the tracks keys. It needs at least one car and one
         // track-order entry.

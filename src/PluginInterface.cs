@@ -725,7 +725,7 @@ public class PluginInterface
 	
 		public override void IncrementAchievement (AVAchievementID id, int value)
 		{
-			gameServicesJava.Call("incrementAchievement",id.AndroidID,value);
+			GooglePlayGames.PlayGamesPlatform.Instance.IncrementAchievement(id.AndroidID, value, UnlockAchievementCallBack);
 		}
 	
 		public override void SignOut ()
@@ -1062,6 +1062,7 @@ public class PluginInterface
 			else
 			{
 				m_AdSlots = new List<AVHouseAdSlot>();
+				return GetAdsWithSlotID(slot);
 			}
 			return adSlot;
 		}
@@ -1533,13 +1534,13 @@ public class PluginInterface
             attribVal = reader.GetAttribute("x");
             if (!string.IsNullOrEmpty(attribVal))
             {
-                newAd.x = float.Parse(attribVal);
+                newAd.x = float.Parse(attribVal, System.Globalization.CultureInfo.InvariantCulture);
             }
 
             attribVal = reader.GetAttribute("y");
             if (!string.IsNullOrEmpty(attribVal))
             {
-                newAd.y = float.Parse(attribVal);
+                newAd.y = float.Parse(attribVal, System.Globalization.CultureInfo.InvariantCulture);
             }
 
             attribVal = reader.GetAttribute("active");
@@ -1891,7 +1892,7 @@ public class PluginInterface
 
 		private double GetTime(DateTime when)
 		{
-			TimeSpan timeSpan = (when - new DateTime(1970, 1, 1, 0, 0, 0));
+			TimeSpan timeSpan = (when.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0));
 			return timeSpan.TotalSeconds;
 		}
 

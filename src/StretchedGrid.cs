@@ -15,23 +15,23 @@ public class StretchedGrid : MonoBehaviour {
     // Use this for initialization
     void Awake()
     {
-        height = stretchHeight == true ? stretchContent.rect.height : height;
-        width = stretchWidth == true ? stretchContent.rect.width : width;
+        height = stretchHeight == true && stretchContent ? stretchContent.rect.height : height;
+        width = stretchWidth == true && stretchContent ? stretchContent.rect.width : width;
         UpdateCellSize();
         Debug.Log("awake stretch grid");
     }
 
     // Use this for initialization
     void Start () {
-        height = stretchHeight == true ? stretchContent.rect.height : height;
-        width = stretchWidth == true ? stretchContent.rect.width : width;
+        height = stretchHeight == true && stretchContent ? stretchContent.rect.height : height;
+        width = stretchWidth == true && stretchContent ? stretchContent.rect.width : width;
         UpdateCellSize();
 	}
 	
 	// Update is called once per frame
 	void Update () {
-        height = stretchHeight == true ? stretchContent.rect.height : height;
-        width = stretchWidth == true ? stretchContent.rect.width : width;
+        height = stretchHeight == true && stretchContent ? stretchContent.rect.height : height;
+        width = stretchWidth == true && stretchContent ? stretchContent.rect.width : width;
         UpdateCellSize();
     }
 
@@ -70,7 +70,7 @@ public class StretchedGrid : MonoBehaviour {
     private void OnGUI()
     {
         // Reapplies the size if something else changed the cell size since the last frame.
-        if (width != gridLayout.cellSize.x || height != gridLayout.cellSize.y)
+        if (gridLayout && (width != gridLayout.cellSize.x || height != gridLayout.cellSize.y))
         {
             UpdateCellSize();
         }

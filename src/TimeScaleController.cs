@@ -3,16 +3,13 @@ using UnityEngine;
 
 /// <summary>
 /// Eases Time.timeScale for slow-motion moments of the race (tutorial hints, the finish). One sits
-/// in each race scene; a request for another scale replaces the one running.
+/// in each race scene; a new request replaces the one running.
 /// </summary>
 public class TimeScaleController : MonoBehaviour
 {
     private static TimeScaleController instance;
 
     [SerializeField] float slowTimeScale = 0.2f;
-
-    bool easing;
-    float easeTarget;
 
     public static TimeScaleController Instance
     {
@@ -62,15 +59,7 @@ public class TimeScaleController : MonoBehaviour
 
     private void BeginChange(float target, float seconds)
     {
-        // The tutorial asks again every frame while it waits: the same request keeps the running
-        // ease, or it would restart from the current scale each frame and never get anywhere.
-        if (easing && target == easeTarget)
-        {
-            return;
-        }
         StopAllCoroutines();
-        easing = true;
-        easeTarget = target;
         StartCoroutine(EaseTimeScale(target, seconds));
     }
 
@@ -90,6 +79,5 @@ public class TimeScaleController : MonoBehaviour
             Time.timeScale = Utilities.SmootherStep(from, target, passed / seconds);
         }
         Time.timeScale = target;
-        easing = false;
     }
 }

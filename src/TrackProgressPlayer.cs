@@ -57,6 +57,7 @@ public class TrackProgressPlayer : MonoBehaviour
     public enum TutorialState { none, slowdown, speedup, finished }
     TutorialState tutorial = TutorialState.none;
     [SerializeField] bool crash;
+    bool steerSlowdownStarted;
     #endregion
     private void Start() {
         AnalyticsLogger.Instance.LogAnalytics("Level", "Attempt", (lController.TrackIndex + 1).ToString());
@@ -145,6 +146,10 @@ public class TrackProgressPlayer : MonoBehaviour
                     tutorial = TutorialState.slowdown;
                 break;
             case TutorialState.slowdown:
+                // Shown and slowed once; the state waits here for the coroutine.
+                if (steerSlowdownStarted)
+                    break;
+                steerSlowdownStarted = true;
                 tutorialInteract.DisplaySteerTutorial();
                 timeController.BeginSpeedDownSeconds(1f);
                 StartCoroutine("SetTutorialAfterSeconds", TutorialState.speedup);

@@ -168,7 +168,7 @@ public class TrackStarsPanel : MonoBehaviour
             {
                 // At a rate of 3 per unscaled second, the fade takes about a third of a second.
                 tPassed += Time.unscaledDeltaTime * 3;
-                float newAlpha = Utilities.SmootherStep(OriginalText.a, 1, tPassed);
+                float newAlpha = Utilities.SmootherStep(OriginalText.r, 1, tPassed);
                 starInitColor = new Color(newAlpha, newAlpha, newAlpha, 1);
 
                 // The star image alpha rises from 0 to 1.

@@ -32,8 +32,8 @@ public class UIManager : MonoBehaviour
     //when the player puts the app in the background
     void OnApplicationPause(bool pause)
     {
-        // This runs on both backgrounding and resuming, and it always pauses.
-        if (pMenu != null)
+        // This runs on both backgrounding and resuming; only backgrounding pauses.
+        if (pause && pMenu != null)
         {
             pMenu.Pause(true);
         }

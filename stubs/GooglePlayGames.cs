@@ -1,6 +1,6 @@
 // Stand-in for the Google Play Games plug-in (GooglePlayGames.PlayGamesPlatform). Sign-in succeeds
-// (answered at the end of the frame, as the real one answers later); unlocked achievements and the
-// best reported scores are kept in memory; the "show" UIs print them.
+// (answered at the end of the frame, as the real one answers later); unlocked achievements, the
+// steps of incremented ones and the best reported scores are kept in memory; the "show" UIs print them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,6 +38,18 @@ namespace GooglePlayGames
         public void UnlockAchievement(string achievementId, Action<bool> callback)
         {
             UnlockedAchievements.Add(achievementId);
+            if (callback != null)
+                callback(true);
+        }
+
+        /// <summary>Test hook: achievement id → steps added by increments.</summary>
+        public Dictionary<string, int> AchievementSteps { get; } = new Dictionary<string, int>();
+
+        public void IncrementAchievement(string achievementId, int steps, Action<bool> callback)
+        {
+            int done;
+            AchievementSteps.TryGetValue(achievementId, out done);
+            AchievementSteps[achievementId] = done + steps;
             if (callback != null)
                 callback(true);
         }

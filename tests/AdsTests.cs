@@ -160,11 +160,25 @@ public class AdsTests : IDisposable
         Host.Start();
         PopUpManager.Instance.ShowPopUp(PopUp.Enjoy);
         Host.Type("tap EnjoyYes", "tap RateYes");
-        PluginInterface.NativeInstance.SetNotification(DateTime.Now.AddHours(2), "Race", "Come back", PluginInterface.NotificationType.BigTextStyle);
+        // The plug-in takes epoch seconds, the same instant whatever the device's time zone.
+        long epoch;
+        Environment.SetEnvironmentVariable("TZ", "America/New_York");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            DateTime when = DateTime.Now.AddHours(2);
+            epoch = new DateTimeOffset(when).ToUnixTimeSeconds();
+            PluginInterface.NativeInstance.SetNotification(when, "Race", "Come back", PluginInterface.NotificationType.BigTextStyle);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", null);
+            TimeZoneInfo.ClearCachedData();
+        }
         PluginInterface.NativeInstance.CancelNotifications();
         string calls = string.Join("\n", AndroidJavaObject.Calls);
         Assert.Contains("openStoreToRate", calls);
-        Assert.Contains("startNotification(\"", calls);
+        Assert.Contains("startNotification(\"" + epoch + "\"", calls);
         Assert.Contains("\"Race\", \"Come back\", 0, 2)", calls);
         Assert.Contains("clearNotifications", calls);
     }

@@ -24,6 +24,7 @@ static class Host
         OnePF.OpenIAB.TestClearOwned();
         GooglePlayGames.PlayGamesPlatform.Instance.Scores.Clear();
         GooglePlayGames.PlayGamesPlatform.Instance.UnlockedAchievements.Clear();
+        GooglePlayGames.PlayGamesPlatform.Instance.AchievementSteps.Clear();
         AndroidJavaObject.Calls.Clear();
         foreach (string control in new[] { "Cancel", "LeftBrake", "RightBrake" })
             ControlFreak2.CF2Input.SetButton(control, false);

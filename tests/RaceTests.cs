@@ -70,6 +70,8 @@ public class RaceTests
         Assert.Equal(0f, Time.timeScale);
         Host.Type("tap ResumeButton");
         Assert.Equal(0.5f, Time.timeScale);
+        Host.Type("background off");
+        Assert.False(PauseMenu.Paused);
         Host.Type("background on");
         Assert.True(PauseMenu.Paused);
         Assert.Contains("TimeText: 0:20.00", Host.Type("tap RestartButton", "wait 0.5", "screen"));
@@ -95,6 +97,8 @@ public class RaceTests
         Host.Type("tap SteerTutorial", "axis Horizontal 0.3", "wait 2.5");
         Assert.Equal(1f, Time.timeScale);
         Assert.False(GameDataController.Instance.save.firstLaunch);
+        Assert.Equal(TrackProgressPlayer.TutorialState.finished, Player.Tutorial);
+        Assert.DoesNotContain("SteerTutorial", Host.Type("screen"));
         Assert.Contains("ACHIEVEMENT_MARKS_GET_SET_ID", GooglePlayGames.PlayGamesPlatform.Instance.UnlockedAchievements);
     }
 
@@ -175,6 +179,21 @@ public class RaceTests
         Assert.Equal(-1f, car.input.Throttle);
         Host.Type("wait 0.3");
         Assert.Equal(1f, car.input.Throttle);
+    }
+
+    [Fact]
+    public void AntiRollPushesOnAnAxleWithOneWheelUpWhateverTheAxlesBeforeIt()
+    {
+        Start();
+        Host.Type("tap SelectTrackButton", "wait 1");
+        CarAssists assists = Object.FindObjectOfType<CarAssists>();
+        Rigidbody rb = assists.GetComponent<Rigidbody>();
+        AxleInfo[] axles = assists.GetComponentInChildren<WheelsContainer>().Axles;
+        // The first axle stays on the ground; the last one lifts its left wheel.
+        axles[axles.Length - 1].leftWheel.enabled = false;
+        Vector3 before = EngineHost.GetField<Vector3>(rb, "m_Torque");
+        typeof(CarAssists).GetMethod("AntiRoll", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(assists, null);
+        Assert.True((EngineHost.GetField<Vector3>(rb, "m_Torque") - before).magnitude > 1f);
     }
 
     [Fact]

@@ -133,5 +133,13 @@ public class ResultsTests
             Host.Type("wait 0.1");
             Assert.Equal(index == 4, Games.UnlockedAchievements.Contains("ACHIEVEMENT_PIT_STOP_ID"));
         }
+
+        // Called through the base type, an increment and a sign-in reach the platform.
+        PluginInterface.GameServicesInstance.IncrementAchievement(new AVAchievementID { AndroidID = "ACHIEVEMENT_STEPS_ID" }, 2);
+        Assert.Equal(2, Games.AchievementSteps["ACHIEVEMENT_STEPS_ID"]);
+        Games.SignOut();
+        Assert.True(PluginInterface.GameServicesInstance.SignIn());
+        Host.Type("wait 0.1");
+        Assert.True(Games.IsAuthenticated());
     }
 }

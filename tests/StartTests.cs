@@ -30,6 +30,12 @@ public class StartTests
         Host.Start(folder);
         Assert.Equal(42.5f, GameDataController.Instance.GetBestLap("Desert1False"));
         Assert.Contains("BEST LAP: 0:42.50", Host.Type("screen"));
+
+        // A reset during play seeds the new save's track times again.
+        GameDataController.Instance.ResetPlayerData();
+        Assert.Equal(0, GameDataController.Instance.Stars);
+        GameDataController.Instance.UpdateBestLap("Desert1False", 50f);
+        Assert.Equal(50f, GameDataController.Instance.GetBestLap("Desert1False"));
     }
 
     [Fact]
